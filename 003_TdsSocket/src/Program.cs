@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+
+namespace TdsSocket
+{
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            // Both calls must run before the first window is created; after that,
+            // SetCompatibleTextRenderingDefault throws.
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+                        Application.Run(new FormDynamicMessage());            
+        }
+    }
+}
