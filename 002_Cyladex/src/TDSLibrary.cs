@@ -1415,7 +1415,7 @@ namespace Cyladex
                 }
                 // Each completed receive re-arms the next one in OnDataReceived, which keeps a
                 // single read outstanding at a time.
-                IpSocket.BeginReceive(buf,0,buf.Length, SocketFlags.None,pfnCallBack,null);
+                IpSocket.BeginReceive(buf,0,buf.Length, SocketFlags.None,pfnCallBack,IpSocket);
             }
             catch (Exception)
             {       
@@ -1509,11 +1509,12 @@ namespace Cyladex
         {
             try
             {                
-                if (IpSocket.Connected)
+                if (IpSocket != null && IpSocket.Connected)
                 {
                     return true;
                 }
                 Connect();
+                WaitForData();
                 return IpSocket.Connected;
                 
             }
@@ -1527,7 +1528,14 @@ namespace Cyladex
         {
             try
             {
-                int iRx = IpSocket.EndReceive(ar);
+                Socket socket = (Socket)ar.AsyncState;
+                int iRx = socket.EndReceive(ar);
+                // A receive armed on a socket that was closed or replaced since is dropped, so
+                // that it cannot close the socket of a later Connect.
+                if (socket != IpSocket)
+                {
+                    return;
+                }
                 // A zero-byte receive means the peer closed the connection. The socket is then
                 // closed and the closed event is raised instead of re-arming the receive.
                 if (iRx > 0)
