@@ -28,7 +28,8 @@ public sealed class StandIn : IDisposable
     }
 
     /// <summary>
-    /// Waits up to five seconds for the condition, and tells whether it came true.
+    /// Waits for the condition, five seconds unless told otherwise, pumping the windows' messages
+    /// meanwhile, and tells whether it came true.
     /// </summary>
     public static bool Eventually(Func<bool> condition, int milliseconds = 5000)
     {

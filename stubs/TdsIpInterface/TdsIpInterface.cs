@@ -111,12 +111,7 @@ namespace TdsIpInterface
                         }
                         frame[i] = (byte)b;
                     }
-                    byte sum = 0;
-                    for (int i = 0; i < length; i++)
-                    {
-                        sum += frame[i];
-                    }
-                    if (sum != frame[length])
+                    if (Sum(frame, length) != frame[length])
                     {
                         output.WriteLine("checksum wrong: frame dropped");
                         continue;
@@ -233,13 +228,21 @@ namespace TdsIpInterface
             frame[0] = 0x02;
             frame[1] = (byte)(payload.Length + 2);
             payload.CopyTo(frame, 2);
+            frame[frame.Length - 1] = Sum(frame, frame.Length - 1);
+            return frame;
+        }
+
+        /// <summary>
+        /// The 8-bit sum of the first count bytes: a frame's checksum.
+        /// </summary>
+        private static byte Sum(byte[] frame, int count)
+        {
             byte sum = 0;
-            for (int i = 0; i < frame.Length - 1; i++)
+            for (int i = 0; i < count; i++)
             {
                 sum += frame[i];
             }
-            frame[frame.Length - 1] = sum;
-            return frame;
+            return sum;
         }
 
         private static void Send(Socket client, byte[] bytes)
