@@ -102,11 +102,12 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void ConnectFailsWhenNothingListens()
+    public void ConnectFailsWhenNothingListensOrTheNameDoesNotResolve()
     {
         int free = standIn.Port;
         standIn.Device.Stop();
         Assert.False(new Tds_Port("127.0.0.1", free, 0).Connect());
+        Assert.False(new Tds_Port("no-such-host.invalid", free, 0).Connect());
     }
 
     [Fact]

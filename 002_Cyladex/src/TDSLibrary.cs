@@ -551,8 +551,8 @@ namespace Cyladex
         /// <returns>True if connected, false otherwise</returns>
         public bool Connect()
         {
-            // The first call builds the socket and subscribes to its events. Later calls only
-            // reopen the existing socket.
+            // The first call builds the socket, subscribes to its events and tells whether it is
+            // open. Later calls only reopen the existing socket.
             if (Srv == null)
             {
                 try
@@ -569,7 +569,7 @@ namespace Cyladex
                     }
                     Srv.received += new DataReceivedHandler(Srv_received);
                     Srv.closed += new PortIsClosed(Srv_closed);
-                    return true;
+                    return Srv.OpenPort();
                 }
                 catch (Exception)
                 {
