@@ -38,13 +38,14 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void SetThenGetRaisesExtReportWithTheValue()
+    public void SetThenGetRaisesExtReportWithTheValueEvenWhenAHandlerThrows()
     {
         var reports = new List<string>();
         port.ExtReport += (sender, cen, fnc, ld, data) =>
         {
             lock (reports) reports.Add(sender.GetTag() + ":" + cen + "/" + fnc + "/" + ld + "=" + string.Join(",", data));
         };
+        port.ExtReport += (sender, cen, fnc, ld, data) => { throw new InvalidOperationException(); };
         Assert.True(port.Connect());
         Assert.Equal(0, port.FunctionSet(1, 2, 300, 75));
         Assert.Equal(0, port.FunctionSet(1, 52, 4, 1, new byte[] { 39 }));
@@ -78,7 +79,7 @@ public class LibraryTests : IDisposable
     }
 
     [Fact]
-    public void ConnectsAgainByHostNameAfterCloseAndAfterTheInterfaceClosed()
+    public void ConnectsAgainByHostNameAfterCloseAndAfterTheInterfaceClosedOrReset()
     {
         var byName = new Tds_Port("localhost", standIn.Port, 0);
         Assert.True(byName.Connect());
@@ -99,6 +100,19 @@ public class LibraryTests : IDisposable
         port.Close();
         back.Stop();
         Assert.Equal(1, closed);
+
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var reset = new Tds_Port(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port, 0);
+        reset.PortClosed += () => Interlocked.Increment(ref closed);
+        Assert.True(reset.Connect());
+        using (Socket device = listener.AcceptSocket())
+        {
+            device.LingerState = new LingerOption(true, 0);
+        }
+        Assert.True(StandIn.Eventually(() => closed == 2));
+        Assert.True(reset.Connect());
+        listener.Stop();
     }
 
     [Fact]

@@ -1402,7 +1402,16 @@ namespace Cyladex
 
             //  Create the socket and connect to the peer.
             IpSocket = new Socket(Host.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-            IpSocket.Connect(Host);
+            try
+            {
+                IpSocket.Connect(Host);
+            }
+            catch (Exception)
+            {
+                // A socket that could not connect is closed before the error goes on.
+                IpSocket.Close();
+                throw;
+            }
         }
 
         private void WaitForData()
@@ -1429,12 +1438,18 @@ namespace Cyladex
         {
             if (IpSocket != null)
             {
-                // Shutdown comes before Disconnect and Close. Setting the field to null makes a
-                // second call do nothing.
-                IpSocket.Shutdown(SocketShutdown.Both);
-                IpSocket.Disconnect(false);
-                IpSocket.Close();
-                IpSocket = null;
+                // Shutdown comes before Disconnect and Close. Close and setting the field to null
+                // run even when Shutdown throws, so a second call does nothing.
+                try
+                {
+                    IpSocket.Shutdown(SocketShutdown.Both);
+                    IpSocket.Disconnect(false);
+                }
+                finally
+                {
+                    IpSocket.Close();
+                    IpSocket = null;
+                }
             }
         }
 
@@ -1529,15 +1544,23 @@ namespace Cyladex
             try
             {
                 Socket socket = (Socket)ar.AsyncState;
-                int iRx = socket.EndReceive(ar);
+                int iRx = 0;
+                try
+                {
+                    iRx = socket.EndReceive(ar);
+                }
+                catch (SocketException e) when (e.SocketErrorCode == SocketError.ConnectionReset)
+                {
+                    // A connection that the peer reset counts as closed, as below.
+                }
                 // A receive armed on a socket that was closed or replaced since is dropped, so
                 // that it cannot close the socket of a later Connect.
                 if (socket != IpSocket)
                 {
                     return;
                 }
-                // A zero-byte receive means the peer closed the connection. The socket is then
-                // closed and the closed event is raised instead of re-arming the receive.
+                // A zero-byte receive or a reset means the peer closed the connection. The socket is
+                // then closed and the closed event is raised instead of re-arming the receive.
                 if (iRx > 0)
                 {
                     lock (RcvBuffer)
@@ -1545,9 +1568,16 @@ namespace Cyladex
                         RcvBuffer.Add(buf[0]);
                     }
                     // The byte is queued under the lock before the event is raised, so the handler
-                    // can drain it right away.
-                    OnEvent();
-                    WaitForData();
+                    // can drain it right away. The next receive is armed even when a handler throws
+                    // or none is subscribed yet.
+                    try
+                    {
+                        OnEvent();
+                    }
+                    finally
+                    {
+                        WaitForData();
+                    }
                 }
                 else
                 {
