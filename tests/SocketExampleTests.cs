@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Cyladex;
 using TdsSocket;
 using Xunit;
 
@@ -68,7 +69,7 @@ public class SocketExampleTests : IDisposable
     }
 
     [Fact]
-    public void SendToMicrosASendsTheMessageAndSavesTheSettings()
+    public void SendToMicrosASendsTheMessageSavesTheSettingsAndClosesTheEarlierPort()
     {
         Type("txbLine1", "Meeting at 3");
         Assert.Empty(Forms.MessageBoxes(() => Forms.Handle(form, "btnMICROSA_Click")));
@@ -76,6 +77,10 @@ public class SocketExampleTests : IDisposable
         Assert.Contains("bus 1 address 6: [Meeting at 3    ]", a.Printed);
         Assert.Equal("", b.Printed);
         Assert.Equal("Meeting at 3", Registry.LocalMachine.OpenSubKey(Key).GetValue("LINE_1"));
+
+        Tds_Port first = Forms.Field<Tds_Port[]>(form, "Ports")[0];
+        Assert.Empty(Forms.MessageBoxes(() => Forms.Handle(form, "btnMICROSA_Click")));
+        Assert.Equal(-2, first.KeepAlive());
     }
 
     [Fact]

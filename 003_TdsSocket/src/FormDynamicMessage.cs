@@ -12,6 +12,7 @@ namespace TdsSocket
         private Cyladex.Tds_Port[] Ports = new Cyladex.Tds_Port[2];
         private bool[] AnswerRec = new bool[] { false, false }; // Port A and Port B
         private bool[] MessageSent = new bool[] { false, false }; // Port A and Port B
+        private Thread CheckConnection;
 
         public FormDynamicMessage()
         {
@@ -134,7 +135,7 @@ namespace TdsSocket
             {
                 PortNumber = Convert.ToInt32(Number);
             }
-            catch (FormatException)
+            catch (Exception)
             {
                 MessageBox.Show("Port number is not valid, please enter a valid port number");                
                 MessageSent[Index] = false;
@@ -145,13 +146,16 @@ namespace TdsSocket
             try
             {
                 MessageSent[Index] = true;
+                // The port of an earlier send on this index is closed before it is replaced.
+                if (Ports[Index] != null) Ports[Index].Close();
                 Ports[Index] = new Cyladex.Tds_Port(Name, PortNumber, Index);
                 Connecting = true;
                 // start a thread for the timeout message
-                System.Threading.Thread CheckConnection = new Thread(Wait);
+                CheckConnection = new Thread(Wait);
                 // This watchdog runs on a background thread, so the MessageBox it shows has no
                 // owner window and can appear behind the form. The thread is not cancelled after a
-                // quick connect; it still sleeps the full 25 seconds before it checks the flag.
+                // quick connect; it still sleeps the full 25 seconds, and then only the watchdog of
+                // the latest send checks the flag.
                 CheckConnection.Start();
                 bool SocketConnected = Ports[Index].Connect();
                 Connecting = false;
@@ -201,10 +205,11 @@ namespace TdsSocket
         private void Wait()
         {
             System.Threading.Thread.Sleep(25000);
-            // Connecting is cleared only after Connect returns, so this fires only when a single
-            // Connect call is still blocked after 25 seconds. In that case the whole application
-            // exits, even if the other port is fine.
-            if (Connecting)
+            // Connecting is cleared only after Connect returns, and a watchdog of an earlier send
+            // does not check it, so this fires only when a single Connect call is still blocked
+            // after 25 seconds. In that case the whole application exits, even if the other port
+            // is fine.
+            if (Connecting && CheckConnection == Thread.CurrentThread)
             {
                 MessageBox.Show("Unable to connect, please check cables and Firewall settings");
                 Application.Exit();
@@ -217,19 +222,21 @@ namespace TdsSocket
             {
                 
 
-                // Write to registry
-                RegistryKey k1 = Registry.LocalMachine.CreateSubKey("Software\\CYLADEX");
-                RegistryKey k2 = k1.CreateSubKey("TDSLIBRARY");
-                k2.SetValue("IP_A", txbIpAddressA.Text);
-                k2.SetValue("IP_B", txbIpAddressB.Text);
-                // A non-numeric port throws here before LINE_1 and the later values are written;
-                // the values set earlier in this block are kept.
-                k2.SetValue("PORT_A", Convert.ToInt32(txbPortNumberA.Text));
-                k2.SetValue("PORT_B", Convert.ToInt32(txbPortNumberB.Text));
-                k2.SetValue("ADDRESS", txbInterfacAddress.Text);
-                k2.SetValue("BUS", txbBusAddress.Text);
-                k2.SetValue("LINE_1", txbLine1.Text);
-                k2.SetValue("LINE_2", txbLine2.Text);
+                // Write to registry; both keys are closed when done, also after a throw.
+                using (RegistryKey k1 = Registry.LocalMachine.CreateSubKey("Software\\CYLADEX"))
+                using (RegistryKey k2 = k1.CreateSubKey("TDSLIBRARY"))
+                {
+                    k2.SetValue("IP_A", txbIpAddressA.Text);
+                    k2.SetValue("IP_B", txbIpAddressB.Text);
+                    // A non-numeric port throws here before LINE_1 and the later values are
+                    // written; the values set earlier in this block are kept.
+                    k2.SetValue("PORT_A", Convert.ToInt32(txbPortNumberA.Text));
+                    k2.SetValue("PORT_B", Convert.ToInt32(txbPortNumberB.Text));
+                    k2.SetValue("ADDRESS", txbInterfacAddress.Text);
+                    k2.SetValue("BUS", txbBusAddress.Text);
+                    k2.SetValue("LINE_1", txbLine1.Text);
+                    k2.SetValue("LINE_2", txbLine2.Text);
+                }
             }
             catch (Exception error)
             {
