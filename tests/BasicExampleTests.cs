@@ -8,6 +8,7 @@ public class BasicExampleTests : IDisposable
 {
     private readonly StandIn standIn = new StandIn();
     private readonly FormBasic form = new FormBasic();
+    private const string NotANumber = "Number or value is not valid, please enter a valid number";
 
     public BasicExampleTests()
     {
@@ -56,12 +57,21 @@ public class BasicExampleTests : IDisposable
 
         OpenPort();
         Assert.True(StandIn.Eventually(() => standIn.Printed.Contains("keep-alive"), 7000));
+        Thread first = Forms.Field<Thread>(form, "AliveThread");
+        OpenPort();
+        Assert.False(first.IsAlive);
     }
 
     [Fact]
-    public void SetAndGetShowTheValueInReceivedData()
+    public void SetAndGetShowTheValueInReceivedDataAndAskForANumber()
     {
         OpenPort();
+        Choose(1, "", "75");
+        Assert.Equal(new[] { NotANumber, NotANumber }, Forms.MessageBoxes(() =>
+        {
+            Forms.Handle(form, "btnFunctionSet_Click");
+            Forms.Handle(form, "btnFunctionGet_Click");
+        }));
         Choose(1, "3", "75");
         Forms.Handle(form, "btnFunctionSet_Click");
         Forms.Handle(form, "btnFunctionGet_Click");
@@ -74,9 +84,11 @@ public class BasicExampleTests : IDisposable
     }
 
     [Fact]
-    public void LogOfLogsShowsTheLogText()
+    public void LogOfLogsShowsTheLogTextAndAsksForANumber()
     {
         OpenPort();
+        Choose(3, "", "on");
+        Assert.Equal(new[] { NotANumber }, Forms.MessageBoxes(() => Forms.Handle(form, "btnFunctionLog_Click")));
         Choose(3, "", "1");
         Forms.Handle(form, "btnFunctionLog_Click");
         Assert.True(StandIn.Eventually(() => Received.Count == 1));

@@ -19,6 +19,7 @@ namespace TdsSocket
         private Cyladex.Tds_Port Port;
 		private bool PortOpen;
 		private int BaudRate = 19200;
+		private const string NotANumber = "Number or value is not valid, please enter a valid number";
 		private Thread AliveThread;
 		private ListBox lsbReceivedData;
 		private Button btnOpenPort;
@@ -378,8 +379,9 @@ namespace TdsSocket
         {
             try
             {
-                // A new port object is created on every press, and the old one is replaced without
-                // being closed or unsubscribed.
+                // A new port object is created on every press. A port that is still open is first
+                // closed and its keep-alive thread stopped, as Close Port does.
+                btnClosePort_Click(sender, e);
                 this.Port = new Cyladex.Tds_Port(this.txbIpAdres.Text, this.PortNr, 0);
                 // Handlers are attached before Connect, so reports or a close raised during
                 // connection are not lost.
@@ -409,16 +411,11 @@ namespace TdsSocket
         /// </summary>
         private void btnClosePort_Click(object sender, System.EventArgs e)
         {
-            if (this.Port != null)
-            {
-                this.Port.Close();
-            }
-
 	        this.grbFunctionSettings.Enabled = false;
 
 	        // PortOpen is cleared before the interrupt, so the woken keep-alive loop sees false
 	        // and exits instead of sleeping again. Join waits at most one second, and then the UI
-	        // goes on.
+	        // goes on. The port is closed after that, so no keep-alive is sent on a closed port.
 	        if(this.AliveThread != null && this.AliveThread.IsAlive)
 	        {
 	            // The flag is cleared only while the thread is alive. If the thread has already
@@ -427,6 +424,11 @@ namespace TdsSocket
 	            this.AliveThread.Interrupt();
 	            this.AliveThread.Join(1000);
 	        }
+
+            if (this.Port != null)
+            {
+                this.Port.Close();
+            }
         }
 
         /// <summary>
@@ -443,15 +445,20 @@ namespace TdsSocket
 	        {
 	            Fnc = 0x34;
 	        }
-            // Convert.ToInt32 throws on empty or non-numeric text, and nothing here catches it.
-            // The (byte) cast keeps only the low 8 bits, so 256 is sent as 0; the tooltip range is
-            // 0 to 255.
-            int Val = Convert.ToInt32(this.txbValue.Text);
+            // Empty or non-numeric text is not sent, and a message asks for a number. The (byte)
+            // cast keeps only the low 8 bits, so 256 is sent as 0; the tooltip range is 0 to 255.
+            int Val;
+            int Nr;
+            if (!int.TryParse(this.txbValue.Text, out Val) || !int.TryParse(this.txbNumber.Text, out Nr))
+            {
+                MessageBox.Show(NotANumber);
+                return;
+            }
             #endregion
 
             // Port is null until Open Port has been pressed. This group box is only enabled after
             // a successful Connect, and that keeps the button unusable before then.
-            this.Port.FunctionSet((byte)CmdID, (byte)Fnc, Convert.ToInt32(this.txbNumber.Text), (byte)Val);
+            this.Port.FunctionSet((byte)CmdID, (byte)Fnc, Nr, (byte)Val);
         }
 
         /// <summary>
@@ -466,9 +473,15 @@ namespace TdsSocket
             { 
                 Fnc = 0x34; 
             }
+            int Nr;
+            if (!int.TryParse(this.txbNumber.Text, out Nr))
+            {
+                MessageBox.Show(NotANumber);
+                return;
+            }
             #endregion
 
-            this.Port.FunctionGet((byte)CmdID, (byte)Fnc, Convert.ToInt32(this.txbNumber.Text));
+            this.Port.FunctionGet((byte)CmdID, (byte)Fnc, Nr);
         }
 
         /// <summary>
@@ -488,11 +501,17 @@ namespace TdsSocket
             { 
                 Fnc = 255;
             }
+            int Val;
+            if (!int.TryParse(this.txbValue.Text, out Val))
+            {
+                MessageBox.Show(NotANumber);
+                return;
+            }
             #endregion
 
             // The double cast keeps the function code within 0 to 255 before it is passed on as an
             // int.
-            this.Port.FunctionLog((int)((byte)Fnc), Convert.ToInt32(this.txbValue.Text));
+            this.Port.FunctionLog((int)((byte)Fnc), Val);
         }
 
         /// <summary>
