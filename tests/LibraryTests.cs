@@ -112,6 +112,7 @@ public class LibraryTests : IDisposable
         }
         Assert.True(StandIn.Eventually(() => closed == 2));
         Assert.True(reset.Connect());
+        reset.Close();
         listener.Stop();
     }
 
