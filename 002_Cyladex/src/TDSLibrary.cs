@@ -4,7 +4,6 @@ using System.IO.Ports;
 using System.Text;
 using System.Net.Sockets;
 using System.Net;
-using System.Threading;
 
 namespace Cyladex
 {
@@ -426,9 +425,18 @@ namespace Cyladex
         //Byte7           | Byte8/ByteLenght-1 |   Byte9/ByteLenght    |
         //Function Param1 |      Param2        |       Checksum        |
 
-        private ExtReportEventHandler evExtReport;
-        private PortClosedHandler evPortClosed;
-        private LogReportEventHandler evLogReport;
+        /// <summary>
+        /// Event raised when a TP function is triggered
+        /// </summary>
+        public event ExtReportEventHandler ExtReport;
+        /// <summary>
+        /// Event raised when the port is closed
+        /// </summary>
+        public event PortClosedHandler PortClosed;
+        /// <summary>
+        /// Event raised when a buffer overflow in the tds-IP interface occurs
+        /// </summary>
+        public event LogReportEventHandler LogReport;
 
         private string mServerName;
         private int mServerPort;
@@ -441,82 +449,6 @@ namespace Cyladex
         private int mTag;
 
 
-        /// <summary>
-        /// Event raised when a TP function is triggered
-        /// </summary>
-        public event ExtReportEventHandler ExtReport
-        {
-            add
-            {
-                // Handlers are added and removed without locks: the combined delegate is retried
-                // until no other thread has changed the field in between.
-                ExtReportEventHandler comb, prev;
-                do
-                {
-                    prev = this.evExtReport;
-                    comb = (ExtReportEventHandler)Delegate.Combine(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evExtReport, comb, prev) != prev);
-            }
-            remove
-            {
-                ExtReportEventHandler cur, prev;
-                do
-                {
-                    prev = this.evExtReport;
-                    cur = (ExtReportEventHandler)Delegate.Remove(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evExtReport, cur, prev) != prev);
-            }
-        }
-
-        /// <summary>
-        /// Event raised when the port is closed
-        /// </summary>
-        public event PortClosedHandler PortClosed
-        {
-            add
-            {
-                PortClosedHandler comb, prev;
-                do
-                {
-                    prev = this.evPortClosed;
-                    comb = (PortClosedHandler)Delegate.Combine(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evPortClosed, comb, prev) != prev);
-            }
-            remove
-            {
-                PortClosedHandler cur, prev;
-                do
-                {
-                    prev = this.evPortClosed;
-                    cur = (PortClosedHandler)Delegate.Remove(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evPortClosed, cur, prev) != prev);
-            }
-        }
-
-        /// <summary>
-        /// Event raised when a buffer overflow in the tds-IP interface occurs
-        /// </summary>
-        public event LogReportEventHandler LogReport
-        {
-            add
-            {
-                LogReportEventHandler comb, prev;
-                do
-                {
-                    prev = this.evLogReport;
-                    comb = (LogReportEventHandler)Delegate.Combine(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evLogReport, comb, prev) != prev);
-            }
-            remove
-            {
-                LogReportEventHandler cur, prev;
-                do
-                {
-                    prev = this.evLogReport;
-                    cur = (LogReportEventHandler)Delegate.Remove(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evLogReport, cur, prev) != prev);
-            }
-        }
         /// <summary>
         /// Create a Tds controller on a named server: Tag is an identification in Report Events
         /// </summary>
@@ -1078,7 +1010,7 @@ namespace Cyladex
 
         void Srv_closed()
         {
-            evPortClosed();
+            PortClosed();
         }
 
         void OnExtReport()
@@ -1106,10 +1038,10 @@ namespace Cyladex
                     data[i] = (byte)CopRecBuff[8 + i];
                 }
             }
-            if (evExtReport != null)
+            if (ExtReport != null)
             {
                 // Byte 3 is reported as the central number and byte 4 as the function type.
-                evExtReport(this, CopRecBuff[3], CopRecBuff[4], len, data);
+                ExtReport(this, CopRecBuff[3], CopRecBuff[4], len, data);
             }
             CopRecBuff.Clear();
         }
@@ -1135,9 +1067,9 @@ namespace Cyladex
                     data[i] = (byte)CopRecBuff[3 + i];
                 }
             }
-            if (evLogReport != null)
+            if (LogReport != null)
             {
-                evLogReport(this, ASCIIEncoding.ASCII.GetString(data));
+                LogReport(this, ASCIIEncoding.ASCII.GetString(data));
             }
             CopRecBuff.Clear();
         }
@@ -1295,58 +1227,15 @@ namespace Cyladex
         private int mSrvPort;
         private List<byte> RcvBuffer = new List<byte>();
 
-        private DataReceivedHandler evDataReceived;
-        private PortIsClosed evPortIsClosed;
-
         /// <summary>
         /// This event is fired when data is received in the port
         /// </summary>
-        public event DataReceivedHandler received
-        {
-            add
-            {
-                DataReceivedHandler comb, prev;
-                do
-                {
-                    prev = this.evDataReceived;
-                    comb = (DataReceivedHandler)Delegate.Combine(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evDataReceived, comb, prev) != prev);
-            }
-            remove
-            {
-                DataReceivedHandler cur, prev;
-                do
-                {
-                    prev = this.evDataReceived;
-                    cur = (DataReceivedHandler)Delegate.Remove(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evDataReceived, cur, prev) != prev);
-            }
-        }
-
+        public event DataReceivedHandler received;
         /// <summary>
         /// This event is fired when the port is closed
         /// </summary>
-        public event PortIsClosed closed
-        {
-            add
-            {
-                PortIsClosed comb, prev;
-                do
-                {
-                    prev = this.evPortIsClosed;
-                    comb = (PortIsClosed)Delegate.Combine(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evPortIsClosed, comb, prev) != prev);
-            }
-            remove
-            {
-                PortIsClosed cur, prev;
-                do
-                {
-                    prev = this.evPortIsClosed;
-                    cur = (PortIsClosed)Delegate.Remove(prev, value);
-                } while (Interlocked.CompareExchange(ref this.evPortIsClosed, cur, prev) != prev);
-            }
-        }
+        public event PortIsClosed closed;
+
         
         internal TdsSocket(string SrvName,int SrvPort)
         {
@@ -1513,7 +1402,7 @@ namespace Cyladex
 
         private void OnEvent()
         {
-            evDataReceived();            
+            received();            
         }
 
         /// <summary>
@@ -1582,7 +1471,7 @@ namespace Cyladex
                 else
                 {
                     IpSocket.Close();
-                    evPortIsClosed();
+                    closed();
                 }
             }
             catch
