@@ -950,14 +950,13 @@ namespace Cyladex
                             CopRecBuff.Add(rb);                               
                         }
                         RecBuff.Clear();
-                        // Byte 2 is the command byte. 0x0C matches CCTLOG (12) and 0x10 matches
-                        // CCTEOR (16). Other commands are received but raise no event.
+                        // Byte 2 is the command byte. Other commands raise no event.
                         switch (CopRecBuff[2])
                         {
-                            case 0x0C://LOGS
+                            case CCTLOG:
                                 OnLogReport();
                                 break;
-                            case 0x10://EOR
+                            case CCTEOR:
                                 OnExtReport();
                                 break;
                         }
@@ -1023,25 +1022,18 @@ namespace Cyladex
             }
             // Bytes 5 and 6 form a big-endian 16-bit function number. For example, 0x01 and 0x2C
             // give 300.
-            int len = (CopRecBuff[5] << 8) | CopRecBuff[6];
+            int ld = (CopRecBuff[5] << 8) | CopRecBuff[6];
             // The data runs from index 8 up to, but not including, the trailing checksum, so it is
             // Count - 9 bytes long.
             byte[] data = new byte[CopRecBuff.Count - 9];
             for (int i = 0; i < data.Length; i++)
             {
-                if (CopRecBuff[8 + i] < 0) 
-                {
-                    data[i]=(byte)(CopRecBuff[8 + i]+256);
-                }
-                else
-                {
-                    data[i] = (byte)CopRecBuff[8 + i];
-                }
+                data[i] = CopRecBuff[8 + i];
             }
             if (ExtReport != null)
             {
                 // Byte 3 is reported as the central number and byte 4 as the function type.
-                ExtReport(this, CopRecBuff[3], CopRecBuff[4], len, data);
+                ExtReport(this, CopRecBuff[3], CopRecBuff[4], ld, data);
             }
             CopRecBuff.Clear();
         }
@@ -1058,14 +1050,7 @@ namespace Cyladex
             byte[] data = new byte[CopRecBuff.Count - 9];
             for (int i = 0; i < data.Length; i++)
             {
-                if (CopRecBuff[3 + i] < 0)
-                {
-                    data[i] = (byte)(CopRecBuff[3 + i] + 256);
-                }
-                else
-                {
-                    data[i] = (byte)CopRecBuff[3 + i];
-                }
+                data[i] = CopRecBuff[3 + i];
             }
             if (LogReport != null)
             {
@@ -1087,8 +1072,7 @@ namespace Cyladex
               {
                   // The raw value is tenths of a kelvin with 273 as the offset. For example, 2930
                   // gives 20.0 °C.
-                  double res = ((double) val / 10) - 273;
-                  return res;
+                  return ((double) val / 10) - 273;
               }
               return (int)Sensors.MAX_SENS;
         }
@@ -1257,14 +1241,12 @@ namespace Cyladex
             {
                 //the serverName is in fact an IP address
                 Ip = IPAddress.Parse(mSrvName);
-                string s = Ip.ToString();
             }
             catch (Exception)
             {
                 try
                 {
                     host = Dns.GetHostEntry(mSrvName);
-                    string ss = host.HostName;
                 }
                 catch (Exception)
                 {
@@ -1354,7 +1336,7 @@ namespace Cyladex
                 IpSocket.Send(buffer);
                 return 0;
             }
-            return -1; ;
+            return -1;
         }
 
         /// <summary>
