@@ -125,7 +125,7 @@ public class BasicExampleTests : IDisposable
     [Fact]
     public void TestFillsInTheAddress()
     {
-        Forms.Handle(form, "button1_Click");
+        Forms.Handle(form, "btnTest_Click");
         Assert.Equal("192.168.0.80", Forms.Field<TextBox>(form, "txbIpAdres").Text);
     }
 }

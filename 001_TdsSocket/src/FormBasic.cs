@@ -42,7 +42,7 @@ namespace TdsSocket
         private System.ComponentModel.IContainer components;
 		private ToolTip toolTip1;
 		private TextBox txbPortNr;
-		private Button button1;
+		private Button btnTest;
 		#endregion
 
 		#region *** Public Methods ***
@@ -110,7 +110,7 @@ namespace TdsSocket
 			this.lblIpAdres = new System.Windows.Forms.Label();
 			this.grbReceivedData = new System.Windows.Forms.GroupBox();
 			this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
-			this.button1 = new System.Windows.Forms.Button();
+			this.btnTest = new System.Windows.Forms.Button();
 			this.grbFunctionSettings.SuspendLayout();
 			this.grbPortSettings.SuspendLayout();
 			this.grbReceivedData.SuspendLayout();
@@ -300,26 +300,26 @@ namespace TdsSocket
 			this.grbReceivedData.TabStop = false;
 			this.grbReceivedData.Text = "Received data:";
 			// 
-			// button1
+			// btnTest
 			// 
-			this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+			this.btnTest.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left)));
-			this.button1.BackColor = System.Drawing.SystemColors.ControlDarkDark;
-			this.button1.Font = new System.Drawing.Font("Microsoft Sans Serif", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			this.button1.ForeColor = System.Drawing.SystemColors.ControlLightLight;
-			this.button1.Location = new System.Drawing.Point(168, 350);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(200, 61);
-			this.button1.TabIndex = 14;
-			this.button1.Text = "TEST";
-			this.button1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
-			this.button1.UseVisualStyleBackColor = false;
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btnTest.BackColor = System.Drawing.SystemColors.ControlDarkDark;
+			this.btnTest.Font = new System.Drawing.Font("Microsoft Sans Serif", 14.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.btnTest.ForeColor = System.Drawing.SystemColors.ControlLightLight;
+			this.btnTest.Location = new System.Drawing.Point(168, 350);
+			this.btnTest.Name = "btnTest";
+			this.btnTest.Size = new System.Drawing.Size(200, 61);
+			this.btnTest.TabIndex = 14;
+			this.btnTest.Text = "TEST";
+			this.btnTest.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			this.btnTest.UseVisualStyleBackColor = false;
+			this.btnTest.Click += new System.EventHandler(this.btnTest_Click);
 			// 
 			// FormBasic
 			// 
 			this.ClientSize = new System.Drawing.Size(623, 460);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.btnTest);
 			this.Controls.Add(this.grbReceivedData);
 			this.Controls.Add(this.grbPortSettings);
 			this.Controls.Add(this.grbFunctionSettings);
@@ -437,13 +437,13 @@ namespace TdsSocket
         private void btnFunctionSet_Click(object sender, System.EventArgs e)
         {
             #region Get the settings from the GUI.
-            int CmdID = 0x01;
+            int Cen = 0x01;
             // The combo index maps to a function code: Relay gives 1, Dimmer gives 2, and TP Key,
-            // which would give 3, is remapped to 0x34.
+            // which would give 3, is remapped to TPKEY.
             int Fnc = this.cmbFunction.SelectedIndex + 1;
 	        if(Fnc == 3)
 	        {
-	            Fnc = 0x34;
+	            Fnc = (int)Functions.TPKEY;
 	        }
             // Empty or non-numeric text is not sent, and a message asks for a number. The (byte)
             // cast keeps only the low 8 bits, so 256 is sent as 0; the tooltip range is 0 to 255.
@@ -458,7 +458,7 @@ namespace TdsSocket
 
             // Port is null until Open Port has been pressed. This group box is only enabled after
             // a successful Connect, and that keeps the button unusable before then.
-            this.Port.FunctionSet((byte)CmdID, (byte)Fnc, Nr, (byte)Val);
+            this.Port.FunctionSet((byte)Cen, (byte)Fnc, Nr, (byte)Val);
         }
 
         /// <summary>
@@ -467,11 +467,11 @@ namespace TdsSocket
         private void btnFunctionGet_Click(object sender, System.EventArgs e)
         {
             #region Get the settings from the GUI.
-            int CmdID = 0x01;
+            int Cen = 0x01;
             int Fnc = this.cmbFunction.SelectedIndex + 1; 
             if(Fnc == 3) 
             { 
-                Fnc = 0x34; 
+                Fnc = (int)Functions.TPKEY; 
             }
             int Nr;
             if (!int.TryParse(this.txbNumber.Text, out Nr))
@@ -481,7 +481,7 @@ namespace TdsSocket
             }
             #endregion
 
-            this.Port.FunctionGet((byte)CmdID, (byte)Fnc, Nr);
+            this.Port.FunctionGet((byte)Cen, (byte)Fnc, Nr);
         }
 
         /// <summary>
@@ -493,13 +493,13 @@ namespace TdsSocket
             int Fnc = this.cmbFunction.SelectedIndex + 1; 
             if(Fnc == 3) 
             { 
-                Fnc = 0x34; 
+                Fnc = (int)Functions.TPKEY; 
             }
-            // Logs, at index 3, gives 4 here and is sent as 255. Any other entry keeps its mapped
+            // Logs, at index 3, gives 4 here and is sent as LOGS. Any other entry keeps its mapped
             // code from above.
             if(Fnc == 4) 
             { 
-                Fnc = 255;
+                Fnc = (int)Functions.LOGS;
             }
             int Val;
             if (!int.TryParse(this.txbValue.Text, out Val))
@@ -509,9 +509,7 @@ namespace TdsSocket
             }
             #endregion
 
-            // The double cast keeps the function code within 0 to 255 before it is passed on as an
-            // int.
-            this.Port.FunctionLog((int)((byte)Fnc), Val);
+            this.Port.FunctionLog(Fnc, Val);
         }
 
         /// <summary>
@@ -643,7 +641,7 @@ namespace TdsSocket
 }
         #endregion
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnTest_Click(object sender, EventArgs e)
         {
             // Only fills in the address text; no connection is made.
             txbIpAdres.Text = "192.168.0.80";
