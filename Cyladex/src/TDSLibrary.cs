@@ -1219,7 +1219,6 @@ namespace Cyladex
         /// This event is fired when the port is closed
         /// </summary>
         public event PortIsClosed closed;
-
         
         internal TdsSocket(string SrvName,int SrvPort)
         {
